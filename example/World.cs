@@ -21,6 +21,7 @@ public static class World
 		SceneManager.LoadScene(scene);
 		ZNet.instance = new GameObject("_ZNet").AddComponent<ZNet>();
 		EnvMan.instance = new GameObject("_EnvMan").AddComponent<EnvMan>();
+		Localization.instance.AddWord("KEY_Use", "E");
 		Heightmap.s_zones[(0, 0)] = Heightmap.Biome.Meadows;
 		Heightmap.s_zones[(1, 0)] = Heightmap.Biome.Mountain;
 		ObjectDB objectDB = new GameObject("_ObjectDB").AddComponent<ObjectDB>();
