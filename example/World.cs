@@ -2,12 +2,14 @@ using BepInEx;
 using FeatherCollector;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using Collector = FeatherCollector.FeatherCollector;
 using Object = UnityEngine.Object;
 
 // The host's part: what the game and BepInEx do for the mod.
 public static class World
 {
 	public static Plugin Mod = null!;
+	public static string ConfigFile => Path.Combine(Paths.ConfigPath, "seltetor.FeatherCollector.cfg");
 
 	// Loads the plug-in once, as BepInEx does, then builds a small world and wakes the game, so that the patches run.
 	public static void Create(string scene = "main")
@@ -34,7 +36,7 @@ public static class World
 	}
 
 	// A tree (when asked for) and a Feather Collector placed on that spot, as a player builds it.
-	public static FeatherCollector.FeatherCollector Place(Vector3 at, bool onTree = true)
+	public static Collector Place(Vector3 at, bool onTree = true)
 	{
 		if (onTree)
 		{
@@ -43,7 +45,7 @@ public static class World
 			tree.AddComponent<Collider>();
 			tree.transform.localPosition = at;
 		}
-		return Object.Instantiate(ZNetScene.instance.GetPrefab("BFC_FeatherCollector"), at, Quaternion.identity).GetComponent<FeatherCollector.FeatherCollector>();
+		return Object.Instantiate(ZNetScene.instance.GetPrefab("BFC_FeatherCollector"), at, Quaternion.identity).GetComponent<Collector>();
 	}
 
 	// The game's frames: the world clock and the engine's clock advance together, a second at a time.

@@ -33,7 +33,7 @@ public class PluginTests
 	public void TheConfigFileHoldsTheEntries()
 	{
 		World.Create();
-		string config = File.ReadAllText(Path.Combine(BepInEx.Paths.ConfigPath, "seltetor.FeatherCollector.cfg"));
+		string config = File.ReadAllText(World.ConfigFile);
 		Assert.Contains("Duration = ", config);
 		Assert.Contains("Max Capacity = ", config);
 	}

@@ -39,6 +39,8 @@ namespace FeatherCollector
 		public static AssetBundle _featherBundle = null!;
 		public static GameObject _featherCollector = null!;
 
+		private FileSystemWatcher _configFileWatcher = null!;
+
 		#endregion
 
 		#region [Config]
@@ -71,6 +73,7 @@ namespace FeatherCollector
 			filewatcher.IncludeSubdirectories = true;
 			filewatcher.SynchronizingObject = ThreadingHelper.SynchronizingObject;
 			filewatcher.EnableRaisingEvents = true;
+			_configFileWatcher = filewatcher;
 		}
 
 		private void OnConfigChanged(object _, FileSystemEventArgs _2)
