@@ -25,7 +25,7 @@ Console.WriteLine($"Used: {used}; Feathers on the ground: {ItemDrop.s_instances.
 
 Console.WriteLine($"Before the edit: Duration {collector.m_secPerUnit} s, capacity {collector.m_maxFeather}");
 File.WriteAllText(World.ConfigFile, File.ReadAllText(World.ConfigFile).Replace("Duration = 60", "Duration = 120").Replace("Max Capacity = 10", "Max Capacity = 20"));
-for (int i = 0; i < 100 && collector.m_maxFeather != 20; i++) Thread.Sleep(50);
+World.WaitFor(() => collector.m_maxFeather == 20);
 Console.WriteLine($"After the edit: Duration {collector.m_secPerUnit} s, capacity {collector.m_maxFeather}");
 UnityEngine.Object.Destroy(World.Mod.gameObject);
 Console.WriteLine("Quit; the file holds: " + string.Join(", ", File.ReadLines(World.ConfigFile).Where(line => line.Contains('='))));

@@ -48,6 +48,12 @@ public static class World
 		return Object.Instantiate(ZNetScene.instance.GetPrefab("BFC_FeatherCollector"), at, Quaternion.identity).GetComponent<Collector>();
 	}
 
+	// Waits, up to 5 s, for what comes on another thread, such as the config watcher's reload.
+	public static void WaitFor(Func<bool> done)
+	{
+		for (int i = 0; i < 100 && !done(); i++) Thread.Sleep(50);
+	}
+
 	// The game's frames: the world clock and the engine's clock advance together, a second at a time.
 	public static void Run(float seconds)
 	{

@@ -6,7 +6,7 @@ public class CollectorTests
 {
 	private static readonly Humanoid Player = new GameObject("Player").AddComponent<Humanoid>();
 
-	private static Collector Place(float x, float z = 5f, bool onTree = true, string weather = "Clear")
+	internal static Collector Place(float x, float z = 5f, bool onTree = true, string weather = "Clear")
 	{
 		World.Create();
 		EnvMan.instance.m_currentEnv = weather;

@@ -1,28 +1,21 @@
 using FeatherCollector;
-using UnityEngine;
 using Xunit;
 using Collector = FeatherCollector.FeatherCollector;
 
 public class ConfigTests
 {
-	private static Collector Place(float x)
-	{
-		World.Create();
-		return World.Place(new Vector3(x, 0f, 30f));
-	}
-
 	// Edits Duration in the file, then waits for the watcher's reload to reach the collector.
 	private static void EditDuration(Collector collector, string value, float expected)
 	{
 		File.WriteAllLines(World.ConfigFile, File.ReadAllLines(World.ConfigFile).Select(line => line.StartsWith("Duration") ? "Duration = " + value : line));
-		for (int i = 0; i < 100 && collector.m_secPerUnit != expected; i++) Thread.Sleep(50);
+		World.WaitFor(() => collector.m_secPerUnit == expected);
 		Assert.Equal(expected, collector.m_secPerUnit);
 	}
 
 	[Fact]
 	public void AnEditOfTheFileReachesAPlacedCollectorAlsoAfterAGarbageCollection()
 	{
-		Collector collector = Place(30f);
+		Collector collector = CollectorTests.Place(30f, 30f);
 		EditDuration(collector, "120", 120f);
 		GC.Collect();
 		GC.WaitForPendingFinalizers();
@@ -30,12 +23,12 @@ public class ConfigTests
 	}
 
 	[Fact]
-	public void AValueOutOfRangeIsClampedIntoIt() => EditDuration(Place(35f), "5", 30f);
+	public void AValueOutOfRangeIsClampedIntoIt() => EditDuration(CollectorTests.Place(35f, 30f), "5", 30f);
 
 	[Fact]
 	public void QuittingSavesTheCurrentValues()
 	{
-		Place(40f);
+		CollectorTests.Place(40f, 30f);
 		Plugin._secPerUnit.Value = 45f;
 		UnityEngine.Object.Destroy(World.Mod.gameObject);
 		Assert.Contains("Duration = 45", File.ReadAllLines(World.ConfigFile));
