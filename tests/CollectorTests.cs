@@ -40,6 +40,9 @@ public class CollectorTests
 		World.Run(2 * collector.m_secPerUnit + 10);
 		Assert.Equal(0, Level(collector));
 		Assert.Equal($"Feather Collector\n( {status}, 0 / 10 ) ", Hover(collector));
+		EnvMan.instance.m_currentEnv = "Clear";
+		World.Run(10);
+		Assert.Equal(0, Level(collector));
 	}
 
 	[Fact]

@@ -213,10 +213,10 @@ public class FeatherCollector : MonoBehaviour, Hoverable, Interactable
 				}
 			}
 		}
-		if (m_nview.IsOwner() && !IsRaining())
+		if (m_nview.IsOwner())
 		{
 			float timeSinceLastUpdate = GetTimeSinceLastUpdate();
-			if (GetLevel() < m_maxFeather && m_treeBase)
+			if (!IsRaining() && GetLevel() < m_maxFeather && m_treeBase)
 			{
 				float num = m_nview.GetZDO().GetFloat(ZDOVars.s_product, 0f);
 				num += timeSinceLastUpdate;
