@@ -29,7 +29,7 @@ public class Patches
 	
 	[HarmonyPatch(typeof(ObjectDB), nameof(ObjectDB.Awake))]
 	[HarmonyPostfix]
-	[HarmonyPriority(700)]
+	[HarmonyPriority(Priority.VeryHigh)]
 	public static void Awake_Postfix(ObjectDB __instance)
 	{
 		if (SceneManager.GetActiveScene().name != "main")
