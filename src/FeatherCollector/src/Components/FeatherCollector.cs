@@ -154,7 +154,7 @@ public class FeatherCollector : MonoBehaviour, Hoverable, Interactable
 		for (int i = 0; i < count; i++)
 		{
 			Vector2 vector = Random.insideUnitCircle * 0.5f;
-			Vector3 position = this.m_spawnPoint.position + new Vector3(vector.x, 0.25f * (float)i, vector.y);
+			Vector3 position = m_spawnPoint.position + new Vector3(vector.x, 0.25f * i, vector.y);
 			Object.Instantiate(m_featherItem, position, Quaternion.identity);
 		}
 
