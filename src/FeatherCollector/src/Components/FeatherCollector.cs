@@ -164,9 +164,9 @@ public class FeatherCollector : MonoBehaviour, Hoverable, Interactable
 
 	private float GetTimeSinceLastUpdate()
 	{
-		DateTime d1 = new DateTime(m_nview.GetZDO().GetLong(ZDOVars.s_lastTime, ZNet.instance.GetTime().Ticks));
+		DateTime lastTime = new DateTime(m_nview.GetZDO().GetLong(ZDOVars.s_lastTime, ZNet.instance.GetTime().Ticks));
 		DateTime time = ZNet.instance.GetTime();
-		TimeSpan ts = time - d1;
+		TimeSpan ts = time - lastTime;
 		m_nview.GetZDO().Set(ZDOVars.s_lastTime, time.Ticks);
 		double total = ts.TotalSeconds;
 		if (total < 0.0)
@@ -183,10 +183,10 @@ public class FeatherCollector : MonoBehaviour, Hoverable, Interactable
 	
 	public void IncreaseLevel(int i)
 	{
-		int num = GetLevel();
-		num += i;
-		num = Mathf.Clamp(num, 0, m_maxFeather);
-		m_nview.GetZDO().Set(ZDOVars.s_level, num);
+		int level = GetLevel();
+		level += i;
+		level = Mathf.Clamp(level, 0, m_maxFeather);
+		m_nview.GetZDO().Set(ZDOVars.s_level, level);
 	}
 
 	private int GetLevel()
@@ -218,15 +218,15 @@ public class FeatherCollector : MonoBehaviour, Hoverable, Interactable
 			float timeSinceLastUpdate = GetTimeSinceLastUpdate();
 			if (!IsRaining() && GetLevel() < m_maxFeather && m_treeBase)
 			{
-				float num = m_nview.GetZDO().GetFloat(ZDOVars.s_product, 0f);
-				num += timeSinceLastUpdate;
-				if (num > m_secPerUnit)
+				float product = m_nview.GetZDO().GetFloat(ZDOVars.s_product, 0f);
+				product += timeSinceLastUpdate;
+				if (product > m_secPerUnit)
 				{
-					int num2 = (int)(num / m_secPerUnit);
-					IncreaseLevel(num2);
-					num = 0f;
+					int feathers = (int)(product / m_secPerUnit);
+					IncreaseLevel(feathers);
+					product = 0f;
 				}
-				m_nview.GetZDO().Set(ZDOVars.s_product, num);
+				m_nview.GetZDO().Set(ZDOVars.s_product, product);
 			}
 		}
 		UpdateEffects();
@@ -239,29 +239,29 @@ public class FeatherCollector : MonoBehaviour, Hoverable, Interactable
 	
 	public void UpdateEffects()
 	{
-		int val = GetLevel();
-		bool stat = val < m_maxFeather && m_treeBase && !IsRaining();
+		int level = GetLevel();
+		bool stat = level < m_maxFeather && m_treeBase && !IsRaining();
 		m_enabledObject.SetActive(stat);
 
-		if (val <= 0)
+		if (level <= 0)
 		{
 			m_notEmpty.SetActive(false);
 			m_half.SetActive(false);
 			m_full.SetActive(false);
 		}
-		if (val > 0)
+		if (level > 0)
 		{
 			m_notEmpty.SetActive(true);
 			m_half.SetActive(false);
 			m_full.SetActive(false);
 		}
-		if (val > m_maxFeather / 2)
+		if (level > m_maxFeather / 2)
 		{
 			m_notEmpty.SetActive(false);
 			m_half.SetActive(true);
 			m_full.SetActive(false);
 		}
-		if (val >= m_maxFeather)
+		if (level >= m_maxFeather)
 		{
 			m_notEmpty.SetActive(false);
 			m_half.SetActive(false);
