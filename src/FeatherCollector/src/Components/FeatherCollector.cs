@@ -290,9 +290,9 @@ public class FeatherCollector : MonoBehaviour, Hoverable, Interactable
 		}
 
 		float currentProduct = m_nview.GetZDO().GetFloat(ZDOVars.s_product, 0f);
-		int convert = (int)(m_secPerUnit - currentProduct);
-		int m = Mathf.FloorToInt(convert / 60);
-		int s = Mathf.FloorToInt(convert % 60);
+		int secondsLeft = (int)(m_secPerUnit - currentProduct);
+		int m = Mathf.FloorToInt(secondsLeft / 60);
+		int s = Mathf.FloorToInt(secondsLeft % 60);
 
 		result = string.Format("( {0:00}:{1:00} )", m, s);
 		return result;
